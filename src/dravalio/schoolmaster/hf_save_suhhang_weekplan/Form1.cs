@@ -334,9 +334,9 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 							if (summary == "" || summary == null)
 							{
 								string name = subjectReader[2].ToString();
-								// With no summa, anae is shortened. Over 10 characters keeps the
-								// first 9, and exactly 10 is kept whole.
-								if (name.Length > 10)
+								// With no summa, anae is shortened: over 9 characters keeps the
+								// first 9.
+								if (name.Length > 9)
 								{
 									summary = name.Substring(0, 9);
 								}
