@@ -1,8 +1,10 @@
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Mono.Data.Sqlite;
 using dravalio.schoolmaster.hf_save_suhhang_weekplan;
 using Xunit;
 
@@ -68,6 +70,27 @@ namespace tests
 			Assert.Equal(new string[] { "9", "3" }, Texts(secondTerm[4]).Take(2));
 			Assert.Equal("☞관찰 기록", Texts(secondTerm[4])[7]);
 			Assert.Equal(new string[] { "계", "1", "0", "0", "0", "0" }, Texts(secondTerm[5]).Take(6));
+		}
+
+		[Fact]
+		public void SaveThatFailsMidwayClosesTheDatabases()
+		{
+			foreach (string[] change in new string[][] { new string[] { "year_table.mdb", "delete from time_table where u1 = ?", "2" }, new string[] { "sm_md.mdb", "update ypone set pd = ?", "3.2" } })
+			{
+				SaveTables(false, "5");
+				using (SqliteConnection connection = new SqliteConnection("Data Source=" + change[0]))
+				using (SqliteCommand command = new SqliteCommand(change[1], connection))
+				{
+					connection.Open();
+					command.Parameters.Add(new SqliteParameter { Value = change[2] });
+					command.ExecuteNonQuery();
+				}
+				// It stops on the changed data, not at the open of the written document.
+				Assert.IsNotType<Win32Exception>(Assert.ThrowsAny<Exception>(() => new Form1(1).save_suhang_weekplan_hml(false)));
+				// The files that this process holds open, as Linux lists them.
+				Process ls = Process.Start(new ProcessStartInfo("ls", "-l /proc/" + Process.GetCurrentProcess().Id + "/fd") { UseShellExecute = false, RedirectStandardOutput = true });
+				Assert.DoesNotContain(Environment.CurrentDirectory, ls.StandardOutput.ReadToEnd());
+			}
 		}
 
 		[Fact]

@@ -1,13 +1,15 @@
 // Stand-in for the Jet OLE DB provider, which does not exist off Windows: only the members that the
 // program calls, handing the work on to Mono.Data.Sqlite. "Data Source=x.mdb" opens the SQLite file x.mdb.
+using System.Collections.Generic;
 using System.Data.Common;
 using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-	public class OleDbConnection
+	public class OleDbConnection : IDisposable
 	{
 		internal SqliteConnection connection;
+		internal List<SqliteCommand> commands = new List<SqliteCommand>();
 
 		public OleDbConnection(string connectionString)
 		{
@@ -21,9 +23,20 @@ namespace System.Data.OleDb
 			this.connection.Open();
 		}
 
+		// Jet releases the file on Close; SQLite keeps it open while a command's statement is left.
 		public void Close()
 		{
+			foreach (SqliteCommand command in this.commands)
+			{
+				command.Dispose();
+			}
+			this.commands.Clear();
 			this.connection.Close();
+		}
+
+		public void Dispose()
+		{
+			this.Close();
 		}
 	}
 
@@ -45,6 +58,7 @@ namespace System.Data.OleDb
 		public OleDbCommand(string cmdText, OleDbConnection connection)
 		{
 			this.command = new SqliteCommand(cmdText, connection.connection);
+			connection.commands.Add(this.command);
 			this.Parameters = new OleDbParameterCollection { command = this.command };
 		}
 
@@ -67,7 +81,7 @@ namespace System.Data.OleDb
 		}
 	}
 
-	public class OleDbDataReader
+	public class OleDbDataReader : IDisposable
 	{
 		internal SqliteDataReader reader;
 
@@ -87,6 +101,11 @@ namespace System.Data.OleDb
 		public void Close()
 		{
 			this.reader.Close();
+		}
+
+		public void Dispose()
+		{
+			this.reader.Dispose();
 		}
 	}
 }

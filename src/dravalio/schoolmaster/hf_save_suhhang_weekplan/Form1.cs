@@ -32,11 +32,11 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 		{
 			g_siilsu_get.Form1 form = new g_siilsu_get.Form1(1);
 			string source = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=year_table.mdb";
-			OleDbConnection oleDbConnection = new OleDbConnection(source);
+			using OleDbConnection oleDbConnection = new OleDbConnection(source);
 			oleDbConnection.Open();
 			string cmdText = "Select stw From time_table where u1 = '2'";
 			OleDbCommand oleDbCommand = new OleDbCommand(cmdText, oleDbConnection);
-			OleDbDataReader oleDbDataReader = oleDbCommand.ExecuteReader();
+			using OleDbDataReader oleDbDataReader = oleDbCommand.ExecuteReader();
 			oleDbDataReader.Read();
 			// The stw value for u1 = '2' sets the week offset used to renumber second-term weeks.
 			// A missing row or a non-numeric value throws here.
@@ -200,11 +200,11 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 			}
 			StringBuilder document = new StringBuilder(200000);
 			StringBuilder buffer = new StringBuilder(15000);
-			OleDbConnection planConnection = new OleDbConnection(this.ConStr3);
+			using OleDbConnection planConnection = new OleDbConnection(this.ConStr3);
 			planConnection.Open();
-			OleDbConnection yearConnection = new OleDbConnection(this.ConStr);
+			using OleDbConnection yearConnection = new OleDbConnection(this.ConStr);
 			yearConnection.Open();
-			OleDbConnection scoreConnection = new OleDbConnection(this.ConStrS);
+			using OleDbConnection scoreConnection = new OleDbConnection(this.ConStrS);
 			scoreConnection.Open();
 			string fontSetting = IniControl.getIni(".\\printhml.ini", "gyangsic", "gfont");
 			string[] fontParts = fontSetting.Split(new char[]
@@ -249,7 +249,7 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 					months.Clear();
 					termText = "2";
 				}
-				OleDbConnection termConnection = new OleDbConnection(Convert.ToString("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=sj") + termText + ".mdb");
+				using OleDbConnection termConnection = new OleDbConnection(Convert.ToString("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=sj") + termText + ".mdb");
 				termConnection.Open();
 				// Every kept week must add exactly one cell per subject, so that index i lines up
 				// across weeks, periods, months and subjectCells.
