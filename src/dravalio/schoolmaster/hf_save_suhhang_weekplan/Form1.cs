@@ -97,17 +97,11 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 			// The ",창체" entry is left out unless changcheis is set. There are only 11 tag and cell
 			// slots, so more than 11 subjects overruns the arrays.
 			string subjectLine = IniControl.getIni(".\\orid.ini", "subjlong", grade).Replace(",창체", "");
-			string[] subjects = subjectLine.Split(new char[]
-			{
-				','
-			});
+			string[] subjects = subjectLine.Split(',');
 			if (changcheis)
 			{
 				subjectLine = IniControl.getIni(".\\orid.ini", "subjlong", grade);
-				subjects = subjectLine.Split(new char[]
-				{
-					','
-				});
+				subjects = subjectLine.Split(',');
 			}
 			string[] subjectTags = new string[]
 			{
@@ -207,10 +201,7 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 			using OleDbConnection scoreConnection = new OleDbConnection(this.ConStrS);
 			scoreConnection.Open();
 			string fontSetting = IniControl.getIni(".\\printhml.ini", "gyangsic", "gfont");
-			string[] fontParts = fontSetting.Split(new char[]
-			{
-				'ロ'
-			});
+			string[] fontParts = fontSetting.Split('ロ');
 			// The font setting must split on 'ロ' into at least seven parts, because indexes 0 to 6
 			// are used. Part 3 is the face used to measure cell text.
 			Font font = new Font(fontParts[3], 6f);
@@ -522,10 +513,7 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 				}
 				buffer.Append(tableHead);
 				// The user value must contain '_' with at least two parts.
-				string[] userParts = IniControl.getIni(".\\usd.ini", "login", "user").Split(new char[]
-				{
-					'_'
-				});
+				string[] userParts = IniControl.getIni(".\\usd.ini", "login", "user").Split('_');
 				buffer.Replace("レ학교", userParts[0] + " " + userParts[1]);
 				buffer.Replace("レ학년", Convert.ToString(IniControl.getIni(".\\inis.ini", "ayear", "ayear") + "학년도 " + termText + "학기"));
 				buffer.Replace("レ교과지도계획", title);
@@ -544,15 +532,7 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 					}
 				}
 				buffer.Replace("レ셀존카운트", zoneCount.ToString());
-				string[] value = new string[]
-				{
-					"<CELLZONE BorderFill=\"",
-					borderFill.ToString(),
-					"\" EndColAddr=\"",
-					endColumn.ToString(),
-					"\" EndRowAddr=\""
-				};
-				string zoneHead = string.Concat(value);
+				string zoneHead = "<CELLZONE BorderFill=\"" + borderFill.ToString() + "\" EndColAddr=\"" + endColumn.ToString() + "\" EndRowAddr=\"";
 				string zoneMiddle = "\" StartColAddr=\"0\" StartRowAddr=\"";
 				string zoneTail = "\" />";
 				// Rows 0 to 2 are the header, so the first week row and the first bold zone start
@@ -609,18 +589,9 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 					}
 					// The period must have the form x.y~x.y. Only the part after '.' on each side
 					// is printed.
-					string[] dates = periods[week].Split(new char[]
-					{
-						'~'
-					});
-					buffer.Replace("g1", dates[0].Split(new char[]
-					{
-						'.'
-					})[1]);
-					buffer.Replace("g2", dates[1].Split(new char[]
-					{
-						'.'
-					})[1]);
+					string[] dates = periods[week].Split('~');
+					buffer.Replace("g1", dates[0].Split('.')[1]);
+					buffer.Replace("g2", dates[1].Split('.')[1]);
 					for (int subjectIndex = 0; subjectIndex < subjects.Length; subjectIndex++)
 					{
 						buffer.Replace(cellTags[subjectIndex], form.get_tag2("5", "8", subjectCells[subjectIndex][week]));
