@@ -150,7 +150,7 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 				1000,
 				1000
 			};
-			string templatePrefix = Convert.ToString(".\\prt_db\\suh_weekplan\\") + templateFolder + "\\suh_w_pfdb_";
+			string templatePrefix = ".\\prt_db\\suh_weekplan\\" + templateFolder + "\\suh_w_pfdb_";
 			int borderFill = 24;
 			int endColumn = 9;
 			float cellWidth = 165f;
@@ -240,7 +240,7 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 					months.Clear();
 					termText = "2";
 				}
-				using OleDbConnection termConnection = new OleDbConnection(Convert.ToString("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=sj") + termText + ".mdb");
+				using OleDbConnection termConnection = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=sj" + termText + ".mdb");
 				termConnection.Open();
 				// Every kept week must add exactly one cell per subject, so that index i lines up
 				// across weeks, periods, months and subjectCells.
@@ -284,7 +284,6 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 				List<int> rowHeights = new List<int>(30);
 				List<int> rowLines = new List<int>(30);
 				int totalHeight = 0;
-				List<string> scratch = new List<string>();
 				int removedCount = 0;
 				for (int i = 0; i < weeks.Count; i++)
 				{
@@ -311,7 +310,6 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 					schoolDays = (int)command.ExecuteScalar();
 					for (int j = 0; j < subjects.Length; j++)
 					{
-						scratch.Clear();
 						string cellText = "";
 						// The subject name goes into the query text as the table name.
 						query = "Select sdan, summa, anae From " + subjects[j] + " where aweekt = ? and ahak = ? order by sgno, sno";
@@ -394,11 +392,11 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 				// when the content overflows.
 				int remaining = 66090 - totalRowHeights[term] - totalHeight;
 				List<int> distinctHeights = new List<int>();
-				for (int l = 0; l < rowHeights.Count; l++)
+				for (int row = 0; row < rowHeights.Count; row++)
 				{
-					if (!distinctHeights.Contains(rowHeights[l]))
+					if (!distinctHeights.Contains(rowHeights[row]))
 					{
-						distinctHeights.Add(rowHeights[l]);
+						distinctHeights.Add(rowHeights[row]);
 					}
 				}
 				distinctHeights.Sort();
@@ -406,13 +404,13 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 				// Rows are levelled upward one height step at a time. Example: heights 700, 700,
 				// 2000 with 3000 left. Both 700 rows rise to 2000, leaving 400. Raised rows then
 				// count with the next level.
-				for (int m = 0; m < distinctHeights.Count - 1; m++)
+				for (int level = 0; level < distinctHeights.Count - 1; level++)
 				{
-					int step = distinctHeights[m + 1] - distinctHeights[m];
+					int step = distinctHeights[level + 1] - distinctHeights[level];
 					int sameCount = 0;
 					for (int row = 0; row < rowHeights.Count; row++)
 					{
-						if (rowHeights[row] == distinctHeights[m])
+						if (rowHeights[row] == distinctHeights[level])
 						{
 							sameCount++;
 						}
@@ -421,7 +419,7 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 					{
 						for (int row = 0; row < rowHeights.Count; row++)
 						{
-							if (rowHeights[row] == distinctHeights[m])
+							if (rowHeights[row] == distinctHeights[level])
 							{
 								if (remaining - step <= -1)
 								{
@@ -440,7 +438,7 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 						int share = remaining / sameCount;
 						for (int row = 0; row < rowHeights.Count; row++)
 						{
-							if (rowHeights[row] == distinctHeights[m])
+							if (rowHeights[row] == distinctHeights[level])
 							{
 								rowHeights[row] += share;
 							}
@@ -458,9 +456,9 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 				if (remaining > 100 && rowHeights.Count != 0)
 				{
 					int share = remaining / rowHeights.Count;
-					for (int n = 0; n < rowHeights.Count; n++)
+					for (int row = 0; row < rowHeights.Count; row++)
 					{
-						rowHeights[n] += share;
+						rowHeights[row] += share;
 					}
 				}
 				// Walking backward, the first week of each run of equal months gets the run length
@@ -515,7 +513,7 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
 				// The user value must contain '_' with at least two parts.
 				string[] userParts = IniControl.getIni(".\\usd.ini", "login", "user").Split('_');
 				buffer.Replace("レ학교", userParts[0] + " " + userParts[1]);
-				buffer.Replace("レ학년", Convert.ToString(IniControl.getIni(".\\inis.ini", "ayear", "ayear") + "학년도 " + termText + "학기"));
+				buffer.Replace("レ학년", IniControl.getIni(".\\inis.ini", "ayear", "ayear") + "학년도 " + termText + "학기");
 				buffer.Replace("レ교과지도계획", title);
 				for (int subjectIndex = 0; subjectIndex < subjects.Length; subjectIndex++)
 				{
