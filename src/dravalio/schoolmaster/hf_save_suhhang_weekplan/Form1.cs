@@ -31,8 +31,7 @@ namespace dravalio.schoolmaster.hf_save_suhhang_weekplan
         public void save_suhang_weekplan_hml(bool changcheis)
 		{
 			g_siilsu_get.Form1 form = new g_siilsu_get.Form1(1);
-			string source = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=year_table.mdb";
-			using OleDbConnection oleDbConnection = new OleDbConnection(source);
+			using OleDbConnection oleDbConnection = new OleDbConnection(this.ConStr);
 			oleDbConnection.Open();
 			string cmdText = "Select stw From time_table where u1 = '2'";
 			OleDbCommand oleDbCommand = new OleDbCommand(cmdText, oleDbConnection);
